@@ -8,6 +8,7 @@ using System;
 using TMPro;
 using System.Linq;
 using UnityEngine.Networking;
+using Debug = UnityEngine.Debug;
 
 namespace Game
 {
@@ -165,7 +166,7 @@ namespace Game
 
         public static string GenerateQR_URL(string url)
         {
-            return QR_API_URL + url;
+            return (Environment.GetEnvironmentVariable("QR_API_URL") ?? QR_API_URL) + url;
         }
 
         private void Awake()
@@ -413,7 +414,7 @@ namespace Game
                 }
                 
                 // Load Media *.png
-                var mediaPath = Path.Combine($"{dir.FullName}\\{MEDIA_PATH}");
+                var mediaPath = Path.Combine(dir.FullName, MEDIA_PATH);
                 if(Directory.Exists(mediaPath))
                 {
                     var d2 = new DirectoryInfo(mediaPath);
@@ -447,7 +448,7 @@ namespace Game
                 }
                 
                 // Load Info.json
-                var infoPath = Path.Combine($"{dir.FullName}\\{INFO_PATH}");
+                var infoPath = Path.Combine(dir.FullName, INFO_PATH);
                 if(File.Exists(infoPath))
                 {
                     var fileContents = File.ReadAllText(infoPath);
@@ -463,7 +464,7 @@ namespace Game
                 }
 
                 // Load leaderboard.json
-                var leaderboardPath = Path.Combine($"{dir.FullName}\\{dir.Name}_Data\\{SCORES_PATH}");
+                var leaderboardPath = Path.Combine(dir.FullName, $"{dir.Name}_Data", SCORES_PATH);
                 
                 newGame.LeaderboardPath = leaderboardPath;
                 if(File.Exists(leaderboardPath))
@@ -624,7 +625,7 @@ namespace Game
                 Debug.Log($"Launcher:: Killing previous process.");
                 process.Kill();
                 float wait = Time.time + 5;
-                while(process.HasExited == false)
+                while(process != null && process.HasExited == false)
                 {
                     if(Time.time >= wait)
                     {
@@ -652,6 +653,7 @@ namespace Game
             process.Exited += new EventHandler(HandleExit);
 
             gameLaunchTime = Time.time;
+            killGameIdleTime = Time.time + IDLE_TIME;
             
             // Waits one frame so the loading-screen window starts after Time.time has moved on.
             yield return null;
@@ -719,10 +721,9 @@ namespace Game
 
         private void UpdatePage()
         {
-            // Integer division happens before CeilToInt, so this is a floor: 10 tiles at 9 per
-            // page gives 1. The value is used as the last page index, and the label adds 1 to show
-            // the page count.
-            var numPages = Mathf.CeilToInt(buttonsContainer.childCount / maxGamePerPage);
+            // The last page index: 9 tiles at 9 per page give 0, 10 give 1. The label adds 1 to
+            // show the page count, and shows only when there is more than one page.
+            var numPages = (buttonsContainer.childCount - 1) / maxGamePerPage;
             if(pageNumber > numPages)
             {
                 pageNumber = 0;
@@ -740,7 +741,7 @@ namespace Game
                 buttonsContainer.GetChild(i).gameObject.SetActive(i >= min && i <= max);
             }
 
-            if(numPages > 1)
+            if(numPages > 0)
             {
                 pageText.text = $"{pageNumber + 1} / {numPages + 1}";
             }

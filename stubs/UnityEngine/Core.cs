@@ -9,7 +9,6 @@ namespace UnityEngine
         public static float Lerp(float a, float b, float t) => a + (b - a) * Math.Clamp(t, 0f, 1f);
         public static float Abs(float f) => Math.Abs(f);
         public static float Sin(float f) => MathF.Sin(f);
-        public static int CeilToInt(float f) => (int)Math.Ceiling(f);
         public static int RoundToInt(float f) => (int)Math.Round(f);
 
         /// <summary>

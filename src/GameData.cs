@@ -33,9 +33,9 @@ namespace Game
             {
                 var fileContents = File.ReadAllText(LeaderboardPath);
                 LeaderboardList lList = new LeaderboardList();
-                lList = JsonUtility.FromJson<LeaderboardList>(fileContents);
-                // JsonUtility leaves Leaderboards at its default when the key is missing from the
-                // file.
+                // An empty file parses to null and keeps the empty list; JsonUtility leaves
+                // Leaderboards at its default when the key is missing from the file.
+                lList = JsonUtility.FromJson<LeaderboardList>(fileContents) ?? lList;
                 HighScores = lList.Leaderboards;
                 OnHighscoresUpdated?.Invoke();
             }

@@ -8,6 +8,7 @@ using System;
 using TMPro;
 using System.Linq;
 using UnityEngine.Networking;
+using System.Threading;
 using Debug = UnityEngine.Debug;
 
 namespace Game
@@ -292,10 +293,9 @@ namespace Game
                         newBtn = gameButtons.Find(x => x.transform.GetSiblingIndex() == sibIndex);
                         HighlightGame(newBtn);
 
-                        // The layout assumes rows of 3; landing on a multiple of 3 is taken as
-                        // passing the page edge, so the page moves on and its first tile is
-                        // highlighted.
-                        if(newBtn.transform.GetSiblingIndex() % 3 == 0)
+                        // Landing on the first tile of a page is passing the page edge, so the page
+                        // moves on and its first tile is highlighted.
+                        if(newBtn.transform.GetSiblingIndex() % maxGamePerPage == 0)
                         {
                             pageNumber += 1;
                             UpdatePage();
@@ -314,6 +314,12 @@ namespace Game
                             sibIndex = buttonsContainer.childCount - 1;
                             // Wrapping left from the first tile goes back a page; UpdatePage wraps
                             // page -1 to the last page.
+                            pageNumber -= 1;
+                            UpdatePage();
+                        }
+                        else if(sibIndex % maxGamePerPage == maxGamePerPage - 1)
+                        {
+                            // Leaving the first tile of a later page goes back a page.
                             pageNumber -= 1;
                             UpdatePage();
                         }
@@ -471,7 +477,7 @@ namespace Game
                 {
                     var fileContents = File.ReadAllText(leaderboardPath);
                     LeaderboardList lList = new LeaderboardList();
-                    lList = JsonUtility.FromJson<LeaderboardList>(fileContents);
+                    lList = JsonUtility.FromJson<LeaderboardList>(fileContents) ?? lList;
                     newGame.HighScores = lList.Leaderboards;
                 }
                 else
@@ -620,12 +626,12 @@ namespace Game
         private IEnumerator LaunchGameCoroutine(GameData data)
         {
             Debug.Log($"Launcher:: Launching {data.Name}.");
-            if(process != null && process.HasExited == false)
+            if(process?.HasExited == false)
             {
                 Debug.Log($"Launcher:: Killing previous process.");
-                process.Kill();
+                process?.Kill();
                 float wait = Time.time + 5;
-                while(process != null && process.HasExited == false)
+                while(process?.HasExited == false)
                 {
                     if(Time.time >= wait)
                     {
@@ -658,8 +664,9 @@ namespace Game
             // Waits one frame so the loading-screen window starts after Time.time has moved on.
             yield return null;
             loadScreenEndTime = Time.time + 10;
-            // HandleExit or GameIdleQuit can set process to null, which also ends this wait.
-            while(process != null && process.HasExited == false)
+            // HandleExit or GameIdleQuit can set process to null, which also ends this wait;
+            // HandleExit runs on another thread, so process is read once per check.
+            while(process?.HasExited == false)
             {
                 yield return null;
             }
@@ -684,8 +691,9 @@ namespace Game
             Debug.Log($"Launcher:: Process exited\n  - Sender: {sender}\n  -  Args: {e}\n  -  Exit Time: {exitedProcess?.ExitTime}\n  - Code: {exitedProcess?.ExitCode}");
             if(process != null)
             {
-                // Makes LauncherActive false and lets the loading screen fade out.
-                process = null;
+                // Makes LauncherActive false and lets the loading screen fade out; a game killed
+                // earlier leaves the process that replaced it in place.
+                Interlocked.CompareExchange(ref process, null, exitedProcess);
             }
         }
         

@@ -1,5 +1,8 @@
+using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using Game;
 using Player;
 using UnityEngine;
 using Xunit;
@@ -87,10 +90,16 @@ namespace Tests
             var scene = arcade.Start();
             scene.Tiles[0].OnPointerDown(null);
             var first = Started(scene.Tiles[0].Data.Location);
+            var killed = typeof(Launcher).GetField("process", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(scene.Launcher);
 
             scene.Tiles[1].OnPointerDown(null);
             var second = Started(scene.Tiles[1].Data.Location);
             Assert.True(Gone(first));
+            Arcade.Frames(5, 0.1f);
+            Assert.True(scene.Launcher.LauncherActive);
+
+            // The killed game's exit event can come in after the next game has started.
+            typeof(Launcher).GetMethod("HandleExit", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(scene.Launcher, new object[] { killed, EventArgs.Empty });
             Arcade.Frames(5, 0.1f);
             Assert.True(scene.Launcher.LauncherActive);
 

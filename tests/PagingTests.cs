@@ -17,7 +17,7 @@ namespace Tests
             Assert.Equal(0, arcade.Highlighted);
             Assert.Contains("Leaderboard", scene.InfoText.text);
 
-            var moves = new[] { (0, -1, 3), (0, -1, 6), (0, -1, 6), (1, 0, 7), (-1, 0, 6), (0, 1, 3), (0, 1, 0), (0, 1, 0), (-1, 0, 9) };
+            var moves = new[] { (0, -1, 3), (0, -1, 6), (0, -1, 6), (1, 0, 7), (-1, 0, 6), (0, 1, 3), (-1, 0, 2), (1, 0, 3), (0, 1, 0), (0, 1, 0), (-1, 0, 9) };
             Assert.All(moves, move =>
             {
                 arcade.Stick(move.Item1, move.Item2);
@@ -25,6 +25,11 @@ namespace Tests
             });
             Assert.Equal("2 / 2", scene.PageText.text);
             Assert.Equal(new[] { scene.Tiles[9] }, scene.VisibleTiles);
+            arcade.Stick(-1, 0);
+            Assert.Equal(8, arcade.Highlighted);
+            Assert.Equal("1 / 2", scene.PageText.text);
+            arcade.Stick(1, 0);
+            Assert.Equal(9, arcade.Highlighted);
             arcade.Stick(1, 0);
             Assert.Equal(0, arcade.Highlighted);
             Assert.Equal("1 / 2", scene.PageText.text);
@@ -42,6 +47,11 @@ namespace Tests
             using var arcade = new Arcade();
             arcade.AddGames(9);
             var scene = arcade.Start();
+            arcade.Stick(0, -1);
+            arcade.Stick(1, 0);
+            arcade.Stick(1, 0);
+            arcade.Stick(1, 0);
+            Assert.Equal(3, arcade.Highlighted);
             arcade.Stick(0, -1);
             arcade.Stick(1, 0);
             arcade.Stick(1, 0);

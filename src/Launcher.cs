@@ -96,7 +96,7 @@ namespace Game
         /// <summary>
         /// Program QR Image
         /// </summary>
-        private Texture2D quQrImage;
+        private Texture2D programQrImage;
         /// <summary>
         /// Process Info
         /// </summary>
@@ -518,11 +518,11 @@ namespace Game
                 else
                 {
                     // Kept so HighlightGame(null) can restore the launcher's own QR later.
-                    quQrImage = DownloadHandlerTexture.GetContent(www);
+                    programQrImage = DownloadHandlerTexture.GetContent(www);
                     qrLabel.enabled = true;
                     qrLabel.text = "<size=-5>Learn more about Lorvitix's </size><color=yellow>Game Design & Development</color> <size=-5>program:</size>";
                     qrImage.enabled = true;
-                    qrImage.texture = quQrImage;
+                    qrImage.texture = programQrImage;
                 }
             }
         }
@@ -546,7 +546,7 @@ namespace Game
                 qrLabel.enabled = true;
                 qrLabel.text = "<size=-5>Learn more about Lorvitix's </size><color=yellow>Game Design & Development</color> <size=-5>program:</size>";
                 qrImage.enabled = true;
-                qrImage.texture = quQrImage;
+                qrImage.texture = programQrImage;
                 return;
             }
 

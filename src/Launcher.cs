@@ -378,9 +378,9 @@ namespace Game
         private IEnumerator LoadGames()
         {
             Debug.Log("Launcher:: Loading games.");
-            DirectoryInfo d = new DirectoryInfo(GAMES_PATH);
+            DirectoryInfo gamesDir = new DirectoryInfo(GAMES_PATH);
 
-            foreach(var dir in d.GetDirectories())
+            foreach(var dir in gamesDir.GetDirectories())
             {
                 if(dir.Name.ToLower() == "nfc")
                 {
@@ -423,14 +423,14 @@ namespace Game
                 var mediaPath = Path.Combine(dir.FullName, MEDIA_PATH);
                 if(Directory.Exists(mediaPath))
                 {
-                    var d2 = new DirectoryInfo(mediaPath);
-                    var d2Files = d2.GetFiles();
+                    var mediaDir = new DirectoryInfo(mediaPath);
+                    var mediaFiles = mediaDir.GetFiles();
                     // Sized for every file, so a skipped non-image leaves a null slot at the end
                     // of the array.
-                    var textures = new Texture2D[d2Files.Length];
+                    var textures = new Texture2D[mediaFiles.Length];
 
                     int i = 0;
-                    foreach(var file in d2Files)
+                    foreach(var file in mediaFiles)
                     {
                         Debug.Log($" - Loading texture: {file.FullName}");
                         if(file.Extension.ToLower() != ".png" && file.Extension.ToLower() != ".jpg")
@@ -577,14 +577,14 @@ namespace Game
             if(button.Data.HighScores != null)
             {
                 // Sorts ascending then reverses, so the highest score ranks first.
-                var sdList = button.Data.HighScores.OrderBy(x => x.Score).ToList();
+                var sortedScores = button.Data.HighScores.OrderBy(x => x.Score).ToList();
 
-                sdList.Reverse();
-                for(int i = 0; i < Math.Min(sdList.Count, 10); i++)
+                sortedScores.Reverse();
+                for(int i = 0; i < Math.Min(sortedScores.Count, 10); i++)
                 {
                     // The top three ranks get the gold color.
                     var color = i < 3 ? "<color=#FFE61A>" : "<color=#D4D4D4>";
-                    lead += $"{color}{i + 1}                    {sdList[i].Name}                {sdList[i].Score}</color>\n";
+                    lead += $"{color}{i + 1}                    {sortedScores[i].Name}                {sortedScores[i].Score}</color>\n";
                 }
             }
 

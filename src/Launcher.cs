@@ -702,7 +702,7 @@ namespace Game
         /// </summary>
         private void GameIdleQuit()
         {
-            Debug.Log(string.Format("Launcher:: Game idle, exiting"));
+            Debug.Log("Launcher:: Game idle, exiting");
             try{
                 if(process != null)
                 {
